@@ -1,0 +1,159 @@
+using System;
+using VELVORA.Core.Contracts;
+using VELVORA.Core.Contracts.Data;
+using VELVORA.Core.Forms;
+using VELVORA.DBAdmin.Data;
+using VELVORA.DBAdmin.IO;
+using VELVORA.GEObüro.IO;
+using System.IO;
+
+
+namespace VELVORA.DBAdmin.Controller
+{
+    /// <summary>
+    /// Builds a test environment from the running installation: copies the program folder, restores
+    /// the database under a new name and points the copied settings at it.
+    /// </summary>
+    public class TestenvironmentController
+    {
+        private readonly IDbConnector connector;
+        private readonly DatabaseBackup backup;
+        private readonly FolderCopyFactory folderCopyFactory;
+        private readonly UdlSelector udlSelector;
+        private readonly GBEinstellungsRepository gbEinstellungsRepository;
+        private readonly string currentDir;
+        private string targetDir;
+        private readonly string testenvironmentName;
+
+        public TestenvironmentController(
+            IDbConnector connector, 
+            DatabaseBackup backup, 
+            FolderCopyFactory fileManager, 
+            UdlSelector udlSelector, 
+            GBEinstellungsRepository gbEinstellungsRepository)
+        {
+            this.backup = backup;
+            this.folderCopyFactory = fileManager;
+            this.connector = connector;
+            this.udlSelector = udlSelector;
+            this.currentDir = Directory.GetCurrentDirectory();
+            this.gbEinstellungsRepository = gbEinstellungsRepository;
+
+            // A fresh GUID per controller instance keeps the folder and database names unique, so
+            // a second run never overwrites an earlier test environment.
+            Guid guid = Guid.NewGuid();
+            this.testenvironmentName = $"GEObüro_{guid}";
+        }
+
+        /// <summary>
+        /// Returns null for a null or empty choice so the caller can treat it as cancelled;
+        /// otherwise the test folder is created below the chosen path.
+        /// </summary>
+        string GetTargetDirOrNull(string t)
+        {
+            if (string.IsNullOrEmpty(t))
+                return null;
+
+            return Path.Combine(t, testenvironmentName);
+        }
+
+        /// <summary>
+        /// Order matters: the folder copy must exist before the backup is restored and the .udl is
+        /// written into it, and the stored paths are rewritten only after the database exists under
+        /// its new name.
+        /// </summary>
+        public void CreateTestenvironment()
+        {
+            if (! AskUserPermission())
+                return;
+
+            // A cancelled folder dialog leaves targetDir null, and every later step depends on it.
+            if (! CreateTargetDirectory())
+            {
+                CancelledByUser();
+                return;
+            }
+
+            KopiereVerzeichnis();
+            KopiereDatenbank(testenvironmentName);
+            PasseUdlAn(testenvironmentName);
+            gbEinstellungsRepository.ReplacePathInDb(testenvironmentName, currentDir, targetDir);
+            gbEinstellungsRepository.RemoveDateiDirektAblage(testenvironmentName);
+            ShowDirectory();
+        }
+
+        void ShowDirectory()
+        {
+            var u = new UserCommunicator(null);
+            u.Info("GEObüro Testumgebung erstellt!", $"Die GEOBüro Testumgebung wurde unter {targetDir} erzeugt!");
+            System.Diagnostics.Process.Start(targetDir);
+        }
+
+        void CancelledByUser()
+        {
+            var u = new UserCommunicator(null);
+            u.Info("GEObüro Testumgebung nicht erstellt!", $"Das Erstellen der GEObüro Testumgebung wurde vom Nutzer abgebrochen.");
+        }
+
+        bool CreateTargetDirectory()
+        {
+            var p = folderCopyFactory.GetNewPathFromUser();
+            targetDir = GetTargetDirOrNull(p);
+            return !string.IsNullOrEmpty(targetDir);
+        }
+
+        bool AskUserPermission()
+        {
+            var u = new UserCommunicator(null);
+            var p = u.Question("GEObüro Testumgebung anlegen", $"Das Anlegen einer GEObüro-Testumgebung kann mehrere Minuten in Anspruch nehmen.\nMöchten Sie fortfahren?", true);
+            return p;
+        }
+
+        void KopiereVerzeichnis()
+        {
+            folderCopyFactory.CopyDir(currentDir, targetDir, true);
+        }
+
+        /// <summary>
+        /// The source database name is read from the Initial Catalog of the selected .udl; the
+        /// restore target is the test environment name.
+        /// </summary>
+        void KopiereDatenbank(string folderName)
+        {
+            var c = udlSelector.UdlPath;
+            var s = UdlFile.GetParameterFromConnectionString(c, "Initial Catalog");
+            this.backup.CreateAndRestoreBackup(this.connector, s, this.targetDir, folderName ?? "");
+        }
+
+        /// <summary>
+        /// Writes a new .udl named after the test database, then deletes the copied original so the
+        /// test folder cannot reach the live database.
+        /// </summary>
+        void PasseUdlAn(string databaseName)
+        {
+            var targetFilename = Path.Combine(targetDir, databaseName + ".udl");
+            var target = GetDatenbankServername();
+            var fn = Path.GetFileName(udlSelector.UdlPath);
+
+            UdlFile.Copy(fn, targetFilename, this.testenvironmentName, target);
+
+            var targetFilePath = Path.Combine(targetDir, fn);
+            this.folderCopyFactory.DeleteFile(targetFilePath);
+        }
+
+        /// <summary>
+        /// Takes the server from the first "Data Source=" entry, e.g. "Data Source= SRV\SQL ;"
+        /// gives "SRV\SQL"; throws if the file has no such entry.
+        /// </summary>
+        string GetDatenbankServername()
+        {
+            var path = folderCopyFactory.GetLocalFilePath("GEOBüro.udl");
+            var content = folderCopyFactory.ReadFile(path);
+            var r = new System.Text.RegularExpressions.Regex(@"Data Source=[^;]*");
+            var matches = r.Matches(content);
+            var t = matches[0].Value;
+            var s = t.Substring(t.IndexOf('=') + 1).Trim();
+            return s;
+        }
+    }
+}
