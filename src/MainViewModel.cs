@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using VELVORA.Core.Commands;
 using VELVORA.Core.Contracts;
 using VELVORA.Core.Contracts.Services;
-using VELVORA.Core.Extensions;
 using VELVORA.DBAdmin.Controller;
 
 namespace VELVORA.DBAdmin
@@ -110,6 +109,7 @@ namespace VELVORA.DBAdmin
         private void RaiseForWiederherstellenCanExecuteChanged()
         {
             RestoreAuftragCommand.RaiseCanExecuteChanged();
+            AcceptBackupDatabaseCommand.RaiseCanExecuteChanged();
             ClearLogCommand.RaiseCanExecuteChanged();
         }
 

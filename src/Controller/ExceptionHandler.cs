@@ -1,5 +1,4 @@
 using VELVORA.Core.Contracts;
-using VELVORA.Core.Extensions;
 using System;
 using System.Data.OleDb;
 

@@ -2,7 +2,6 @@ using VELVORA.Core.Contracts;
 using VELVORA.Core.Contracts.Data;
 using VELVORA.Core.Data;
 using VELVORA.Core.Data.Queries;
-using VELVORA.Core.Extensions;
 using VELVORA.Core.IO;
 using VELVORA.DBAdmin.IO;
 using System;
@@ -118,8 +117,9 @@ namespace VELVORA.DBAdmin.Controller
 
         private void SendBackupFile(string path)
         {
-            // A new GUID gives each upload a unique name. The same URL is then mailed to support.
-            var uploadPath = "https://upload.example/kundenupload/" + Guid.NewGuid() + ".zip";
+            // A new GUID gives each upload a unique name below the configured base address. The
+            // same URL is then mailed to support.
+            var uploadPath = System.Configuration.ConfigurationManager.AppSettings["UploadUrl"] + Guid.NewGuid() + ".zip";
 
             UploadBackup(uploadPath, path);
 

@@ -1,0 +1,8 @@
+namespace VELVORA.Core.Contracts.Controller
+{
+    public interface IWaitController
+    {
+        void Show(string caption, string description);
+        void Hide();
+    }
+}
