@@ -138,6 +138,7 @@ namespace VELVORA.DBAdmin
         private void RaiseForRestoreAuftragCanExecuteChanged()
         {
             RestoreAuftragCommand.RaiseCanExecuteChanged();
+            ClearLogCommand.RaiseCanExecuteChanged();
         }
 
         public DefaultCommand UdlChooserCommand { get; }

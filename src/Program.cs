@@ -51,7 +51,8 @@ namespace VELVORA.DBAdmin
             builder.RegisterType<RestoreTableData>().As<IRestoreTableData>();
             builder.RegisterType<ConnectionTableView>().As<IConnectionTableView>();
             // The order list is read from the backup database chosen on the Wiederherstellen tab.
-            builder.Register(c => new RepositoryAdapter(new BackupDbConnector { UDLFile = BackupDbConnector.SourceConnector.UDLFile }));
+            builder.Register(c => new BackupDbConnector { UDLFile = BackupDbConnector.SourceConnector.UDLFile });
+            builder.Register(c => new RepositoryAdapter(c.Resolve<BackupDbConnector>()));
             var container = builder.Build();
             BackupDbConnector.SourceConnector = container.Resolve<IDbConnector>();
             return container;

@@ -34,7 +34,8 @@ namespace VELVORA.Core.Data.Queries
 
         /// <summary>
         /// Restores the backup as newName; the files are placed under dataPath and logPath and named
-        /// after name. The filestream container is only moved when withFilestream is set.
+        /// after name. The filestream container is only moved when withFilestream is set and the
+        /// backup holds one.
         /// </summary>
         public static string Restore(string name, string bakPath, BackupFileNames fileNames, string dataPath,
             string logPath, string newName, bool withFilestream)
@@ -42,7 +43,7 @@ namespace VELVORA.Core.Data.Queries
             var sql = $"RESTORE DATABASE {Name(newName)} FROM DISK = {Text(bakPath)} WITH " +
                       $"MOVE {Text(fileNames.Data)} TO {Text(Path.Combine(dataPath, name + ".mdf"))}, " +
                       $"MOVE {Text(fileNames.Log)} TO {Text(Path.Combine(logPath, name + "_log.ldf"))}";
-            if (withFilestream)
+            if (withFilestream && !string.IsNullOrWhiteSpace(fileNames.FileStream))
             {
                 sql += $", MOVE {Text(fileNames.FileStream)} TO {Text(Path.Combine(dataPath, name + "_FS"))}";
             }
