@@ -8,6 +8,8 @@ cd "$(dirname "$0")"
 run=${DBADMIN_RUN:-/tmp/dbadmin}
 app=$PWD/src/bin/Release/net48
 dotnet build src/DBAdmin.csproj -c Release -nologo -v q
+# Mono's file and folder dialogs open in ~/Desktop and warn when it is missing.
+mkdir -p "$HOME/Desktop"
 mkdir -p "$run/server" "$run/mail" "$run/upload" "$run/temp"
 mono "$app/SqlServer.exe" -S "$run/server" -d master -i stubs/SqlServer/geobuero.sql
 mono "$app/SqlServer.exe" -S "$run/server" -d GEObüro -Q "UPDATE GBParameter SET Wert = REPLACE(Wert, 'C:\GEObuero', '$app') WHERE Name = 'GBEinstellungen'"

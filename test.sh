@@ -4,6 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/DBAdmin.Tests/DBAdmin.Tests.csproj -c Release -nologo -v q
 export MONO_IOMAP=all
+# Mono's file and folder dialogs open in ~/Desktop and warn when it is missing.
+mkdir -p "$HOME/Desktop"
 results=tests/DBAdmin.Tests/bin/Release/net48/results.xml
 rm -f "$results"
 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
