@@ -69,8 +69,8 @@ namespace VELVORA.DBAdmin
 
             // A repair is assumed to succeed once its command has executed, which disables the
             // repair button until the next verification.
-            RepairFsCommand.Executed += (_, __) => IsFileStreamFailed = false;
-            RepairFtCommand.Executed += (_, __) => IsFullTextIndexFailed = false;
+            RepairFsCommand.Executed += (_, __) => { IsFileStreamFailed = false; RaiseForReparierenCanExecuteChanged(); };
+            RepairFtCommand.Executed += (_, __) => { IsFullTextIndexFailed = false; RaiseForReparierenCanExecuteChanged(); };
 
             FkDetailsCommand = new DefaultCommand(o => this.mainController.ShowFremsschlüsselLog(), o => IsUdlAccepted && IsForeignKeysFailed);
             UkDetailsCommand = new DefaultCommand(o => this.mainController.ShowUniqueKeyLog(), o => IsUdlAccepted && IsUniqueKeysFailed);

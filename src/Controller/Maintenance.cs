@@ -200,7 +200,9 @@ namespace VELVORA.DBAdmin.Controller
 
             // GetResponse throws WebException on an error status, so a failed upload stops before
             // the mail is sent.
-            var response = (HttpWebResponse)connection.GetResponse();
+            using (var response = (HttpWebResponse)connection.GetResponse())
+            {
+            }
         }
 
         public void RestoreDb(string path)
