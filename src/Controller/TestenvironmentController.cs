@@ -28,12 +28,12 @@ namespace VELVORA.DBAdmin.Controller
         public TestenvironmentController(
             IDbConnector connector, 
             DatabaseBackup backup, 
-            FolderCopyFactory fileManager, 
+            FolderCopyFactory folderCopyFactory, 
             UdlSelector udlSelector, 
             GBEinstellungsRepository gbEinstellungsRepository)
         {
             this.backup = backup;
-            this.folderCopyFactory = fileManager;
+            this.folderCopyFactory = folderCopyFactory;
             this.connector = connector;
             this.udlSelector = udlSelector;
             this.currentDir = Directory.GetCurrentDirectory();
@@ -49,12 +49,12 @@ namespace VELVORA.DBAdmin.Controller
         /// Returns null for a null or empty choice so the caller can treat it as cancelled;
         /// otherwise the test folder is created below the chosen path.
         /// </summary>
-        string GetTargetDirOrNull(string t)
+        string GetTargetDirOrNull(string path)
         {
-            if (string.IsNullOrEmpty(t))
+            if (string.IsNullOrEmpty(path))
                 return null;
 
-            return Path.Combine(t, testenvironmentName);
+            return Path.Combine(path, testenvironmentName);
         }
 
         /// <summary>
@@ -84,29 +84,28 @@ namespace VELVORA.DBAdmin.Controller
 
         void ShowDirectory()
         {
-            var u = new UserCommunicator(null);
-            u.Info("GEObüro Testumgebung erstellt!", $"Die GEOBüro Testumgebung wurde unter {targetDir} erzeugt!");
+            var user = new UserCommunicator(null);
+            user.Info("GEObüro Testumgebung erstellt!", $"Die GEOBüro Testumgebung wurde unter {targetDir} erzeugt!");
             System.Diagnostics.Process.Start(targetDir);
         }
 
         void CancelledByUser()
         {
-            var u = new UserCommunicator(null);
-            u.Info("GEObüro Testumgebung nicht erstellt!", $"Das Erstellen der GEObüro Testumgebung wurde vom Nutzer abgebrochen.");
+            var user = new UserCommunicator(null);
+            user.Info("GEObüro Testumgebung nicht erstellt!", $"Das Erstellen der GEObüro Testumgebung wurde vom Nutzer abgebrochen.");
         }
 
         bool CreateTargetDirectory()
         {
-            var p = folderCopyFactory.GetNewPathFromUser();
-            targetDir = GetTargetDirOrNull(p);
+            var path = folderCopyFactory.GetNewPathFromUser();
+            targetDir = GetTargetDirOrNull(path);
             return !string.IsNullOrEmpty(targetDir);
         }
 
         bool AskUserPermission()
         {
-            var u = new UserCommunicator(null);
-            var p = u.Question("GEObüro Testumgebung anlegen", $"Das Anlegen einer GEObüro-Testumgebung kann mehrere Minuten in Anspruch nehmen.\nMöchten Sie fortfahren?", true);
-            return p;
+            var user = new UserCommunicator(null);
+            return user.Question("GEObüro Testumgebung anlegen", $"Das Anlegen einer GEObüro-Testumgebung kann mehrere Minuten in Anspruch nehmen.\nMöchten Sie fortfahren?", true);
         }
 
         void KopiereVerzeichnis()
@@ -120,9 +119,8 @@ namespace VELVORA.DBAdmin.Controller
         /// </summary>
         void KopiereDatenbank(string folderName)
         {
-            var c = udlSelector.UdlPath;
-            var s = UdlFile.GetParameterFromConnectionString(c, "Initial Catalog");
-            this.backup.CreateAndRestoreBackup(this.connector, s, this.targetDir, folderName ?? "");
+            var sourceDatabase = UdlFile.GetParameterFromConnectionString(udlSelector.UdlPath, "Initial Catalog");
+            this.backup.CreateAndRestoreBackup(this.connector, sourceDatabase, this.targetDir, folderName ?? "");
         }
 
         /// <summary>
@@ -132,12 +130,12 @@ namespace VELVORA.DBAdmin.Controller
         void PasseUdlAn(string databaseName)
         {
             var targetFilename = Path.Combine(targetDir, databaseName + ".udl");
-            var target = GetDatenbankServername();
-            var fn = Path.GetFileName(udlSelector.UdlPath);
+            var server = GetDatenbankServername();
+            var udlFileName = Path.GetFileName(udlSelector.UdlPath);
 
-            UdlFile.Copy(fn, targetFilename, this.testenvironmentName, target);
+            UdlFile.Copy(udlFileName, targetFilename, this.testenvironmentName, server);
 
-            var targetFilePath = Path.Combine(targetDir, fn);
+            var targetFilePath = Path.Combine(targetDir, udlFileName);
             this.folderCopyFactory.DeleteFile(targetFilePath);
         }
 
@@ -149,11 +147,10 @@ namespace VELVORA.DBAdmin.Controller
         {
             var path = folderCopyFactory.GetLocalFilePath("GEOBüro.udl");
             var content = folderCopyFactory.ReadFile(path);
-            var r = new System.Text.RegularExpressions.Regex(@"Data Source=[^;]*");
-            var matches = r.Matches(content);
-            var t = matches[0].Value;
-            var s = t.Substring(t.IndexOf('=') + 1).Trim();
-            return s;
+            var regex = new System.Text.RegularExpressions.Regex(@"Data Source=[^;]*");
+            var matches = regex.Matches(content);
+            var dataSource = matches[0].Value;
+            return dataSource.Substring(dataSource.IndexOf('=') + 1).Trim();
         }
     }
 }
