@@ -42,8 +42,7 @@ namespace VELVORA.DBAdmin
         public static byte[] GetFileData(IDbConnector connector, int Id)
         {
             var data = GEObüro.Data.Queries.GBDokumentInfo.SelectFsDatenFrom(Id);
-            var file = connector.ExecuteScalar<byte[]>(data);
-            return file;
+            return connector.ExecuteScalar<byte[]>(data);
         }
     }
 }

@@ -187,12 +187,12 @@ namespace VELVORA.DBAdmin.Controller
                 zip.AddFile(dbPath);
             }
 
-            var connection = (HttpWebRequest)WebRequest.Create(uploadPath);
-            connection.Credentials =
+            var request = WebRequest.Create(uploadPath);
+            request.Credentials =
                 new NetworkCredential("<upload-user>", "<upload-password>");
-            connection.PreAuthenticate = true;
-            connection.Method = "PUT";
-            using (var requestStream = connection.GetRequestStream())
+            request.PreAuthenticate = true;
+            request.Method = "PUT";
+            using (var requestStream = request.GetRequestStream())
             {
                 var bytes = File.ReadAllBytes(zipPath);
                 requestStream.Write(bytes, 0, bytes.Length);
@@ -200,9 +200,7 @@ namespace VELVORA.DBAdmin.Controller
 
             // GetResponse throws WebException on an error status, so a failed upload stops before
             // the mail is sent.
-            using (var response = (HttpWebResponse)connection.GetResponse())
-            {
-            }
+            request.GetResponse().Dispose();
         }
 
         public void RestoreDb(string path)
