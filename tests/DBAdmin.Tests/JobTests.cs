@@ -18,13 +18,13 @@ using Xunit;
 
 namespace DBAdmin.Tests
 {
-    /// <summary>One test per job of JOBS.md.</summary>
+    /// <summary>One test per job of the program.</summary>
     public class JobTests : Fixture
     {
         private TabPage[] Tabs() => All<TabControl>(Form).Single().TabPages.Cast<TabPage>().ToArray();
 
         [Fact]
-        public void J01_Start() => Run(() =>
+        public void Start() => Run(() =>
         {
             Assert.Equal(new[] { "Reparieren", "Administration", "Wiederherstellen" }, Tabs().Select(t => t.Text));
             Assert.All(Tabs(), t => Assert.False(t.Enabled));
@@ -32,7 +32,7 @@ namespace DBAdmin.Tests
         }, accept: false);
 
         [Fact]
-        public void J02_ChooseAndAcceptUdl()
+        public void ChooseAndAcceptUdl()
         {
             var other = Dir("other");
             using (var session = new Session(other, "master")) session.Run("CREATE DATABASE [Anders]");
@@ -49,7 +49,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J03_Verify()
+        public void Verify()
         {
             Run(() =>
             {
@@ -65,7 +65,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J04_DetailsReachesErrorBox()
+        public void DetailsReachesErrorBox()
         {
             Answer("OK");
             Run(() =>
@@ -78,7 +78,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J05_MailLogs()
+        public void MailLogs()
         {
             var mail = Dir("mail");
             var receiver = Receiver("mailreceiver.py", 2626, mail);
@@ -102,7 +102,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J06_RepairFilestream()
+        public void RepairFilestream()
         {
             // only the filestream is left to fail; after its repair the database is clean
             Sql(Db, "UPDATE GBAuftrag SET [#Adresse] = 1, Nummer = N'2024-003' WHERE ID = 3; DELETE FROM GBDokumentInfo WHERE ID = 4; DROP FULLTEXT INDEX ON GBDokument");
@@ -121,7 +121,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J07_RepairFulltext()
+        public void RepairFulltext()
         {
             Answer("OK");
             Run(() =>
@@ -137,7 +137,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J08_BackupUploadAndMail()
+        public void BackupUploadAndMail()
         {
             string mail = Dir("mail"), upload = Dir("upload"), target = Dir("bak");
             var receivers = new[] { Receiver("mailreceiver.py", 2626, mail), Receiver("uploadreceiver.py", 8199, upload) };
@@ -168,7 +168,7 @@ namespace DBAdmin.Tests
         [Theory]
         [InlineData("Ja")]
         [InlineData("Nein")]
-        public void J09_AnonymousBackup(string withFilestream)
+        public void AnonymousBackup(string withFilestream)
         {
             Answer(withFilestream, "Nein", "OK", "Nein");
             Run(() => Do(Vm.MakeAnonymousBackupCommand));
@@ -182,7 +182,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J10_RestoreDatabase()
+        public void RestoreDatabase()
         {
             Sql("master", "ALTER DATABASE [GEObüro] ADD FILEGROUP [GEObüroFG] CONTAINS FILESTREAM; " +
                           "ALTER DATABASE [GEObüro] ADD FILE (NAME = [GEObüroFS], FILENAME = 'GEObüroFiles') TO FILEGROUP [GEObüroFG]");
@@ -197,11 +197,11 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J11_Testenvironment()
+        public void Testenvironment()
         {
             File.WriteAllText(Path.Combine(Prog, "GEObüro.exe.config"), "x");
             var parent = Dir("env");
-            // the last box: Process.Start(folder) fails under Mono (DESIGN.md)
+            // the last box: Process.Start(folder) fails under Mono (see README)
             Answer("Ja").Folder(parent).Answer("OK", "OK");
             Run(() => Do(Vm.ErstelleTestumgebungCommand));
             var dir = Directory.GetDirectories(parent).Single();
@@ -222,7 +222,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J12_ResetPassword()
+        public void ResetPassword()
         {
             Sql("master", "CREATE LOGIN [GEObüro] WITH PASSWORD = 'alt'");
             Answer("OK");
@@ -232,7 +232,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J13_Connections()
+        public void Connections()
         {
             DataTable table = null;
             Step(f =>
@@ -249,7 +249,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J14_Decompress()
+        public void Decompress()
         {
             var zipped = new[] { Data(1), Data(2) };
             Sql(Db, "DISABLE TRIGGER [GBDokumentInfo_Volltext] ON [GBDokumentInfo]");
@@ -278,7 +278,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J15_RestoreOrderRefusedByHotline()
+        public void RestoreOrderRefusedByHotline()
         {
             BackupDatabase();
             Answer("Ja").Text("geheim").Answer("OK");
@@ -300,7 +300,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J15_RestoreTableDataCopiesOrderAndWritesLog()
+        public void RestoreTableDataCopiesOrderAndWritesLog()
         {
             BackupDatabase();
             string log = null;
@@ -315,7 +315,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J16_Log() => Run(() =>
+        public void Log() => Run(() =>
         {
             Container.Resolve<ITrigger<string>>().Execute("GBAuftrag ID 1 wiederhergestellt");
             var memo = All<MemoEdit>(Form).Single();
@@ -327,14 +327,14 @@ namespace DBAdmin.Tests
         });
 
         [Fact]
-        public void J17_Close() => Run(() =>
+        public void Close() => Run(() =>
         {
             Press("Schließen");
             Assert.True(Form.IsDisposed);
         });
 
         [Fact]
-        public void J18_SignDocuments()
+        public void SignDocuments()
         {
             Run(() => Container.Resolve<DatabaseDocumentSigner>().SignDocuments(Container.Resolve<IDbConnector>()));
             for (var id = 1; id <= 3; id++)
@@ -345,7 +345,7 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
-        public void J19_ErrorBox()
+        public void ErrorBox()
         {
             var bak = Path.Combine(Root, "kaputt.bak");
             File.WriteAllText(bak, "kein Backup");
