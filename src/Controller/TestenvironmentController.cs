@@ -133,7 +133,7 @@ namespace VELVORA.DBAdmin.Controller
             var server = GetDatenbankServername();
             var udlFileName = Path.GetFileName(udlSelector.UdlPath);
 
-            UdlFile.Copy(udlFileName, targetFilename, this.testenvironmentName, server);
+            UdlFile.Copy(udlSelector.UdlPath, targetFilename, this.testenvironmentName, server);
 
             var targetFilePath = Path.Combine(targetDir, udlFileName);
             this.folderCopyFactory.DeleteFile(targetFilePath);

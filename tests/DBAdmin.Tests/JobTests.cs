@@ -222,6 +222,22 @@ namespace DBAdmin.Tests
         }
 
         [Fact]
+        public void TestenvironmentFromUdlOutsideProgramFolder()
+        {
+            var udl = WriteUdl(Path.Combine(Dir("udl"), "andere.udl"), Server);
+            var parent = Dir("env");
+            Pick(udl).Answer("Ja").Folder(parent).Answer("OK", "OK");
+            Run(() =>
+            {
+                Press(UdlEdit(), ButtonPredefines.Ellipsis);
+                Press(UdlEdit(), ButtonPredefines.OK);
+                Do(Vm.ErstelleTestumgebungCommand);
+            }, accept: false);
+            var name = Path.GetFileName(Directory.GetDirectories(parent).Single());
+            Assert.Matches($"(?i)initial catalog={name};", File.ReadAllText(Path.Combine(parent, name, name + ".udl")));
+        }
+
+        [Fact]
         public void ResetPassword()
         {
             Sql("master", "CREATE LOGIN [GEObüro] WITH PASSWORD = 'alt'");
